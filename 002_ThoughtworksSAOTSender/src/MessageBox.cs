@@ -116,14 +116,14 @@ namespace Thoughtworks.SAOT.Sender
         /// <summary>
         /// Handlers fill the list they are given in place; the list itself is never replaced.
         /// </summary>
-        private static void LoadingMessageBoxes()
+        public static void LoadingMessageBoxes()
         {
             if (MessageBoxes == null)
                 MessageBoxes = new List<MessageBox>();
             if (LoadingEvent != null)
                 LoadingEvent(MessageBoxes);
         }
-        private static void SavingMessageBoxes()
+        public static void SavingMessageBoxes()
         {
             if (SavingEvent != null)
                 SavingEvent(MessageBoxes);
