@@ -33,8 +33,9 @@ namespace Thoughtworks.SAOT.Sender
         /// </summary>
         private static void HeartBeatTrigger_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (HeartBeatEvent != null)
-                HeartBeatEvent(null, null);
+            EventHandler heartBeatEvent = HeartBeatEvent;
+            if (heartBeatEvent != null)
+                heartBeatEvent(null, null);
         }
 
         public static void SendMail(Message message)

@@ -42,13 +42,14 @@ namespace Thoughtworks.SAOT.Sender
             }
             catch (Exception w)
             {
-                // Only an aborted channel unsubscribes, and only this handler; other failures keep
-                // the subscription.
-                if (w as CommunicationObjectAbortedException != null)
+                // A channel that is aborted, faulted, timed out or disposed ends the session, so both
+                // subscriptions go; other failures keep them.
+                if (w is CommunicationException || w is TimeoutException || w is ObjectDisposedException)
                 {
                     // A new delegate with the same target and method compares equal, so this
-                    // removes the existing subscription.
+                    // removes the existing subscriptions.
                     EventEngine.HeartBeatEvent -= new EventHandler(Tool_HeartBeatEvent);
+                    EventEngine.MessageSending -= new EventHandler<Message>(Tool_MessageSending);
                 }
             }
         }
@@ -61,8 +62,9 @@ namespace Thoughtworks.SAOT.Sender
             }
             catch (Exception w)
             {
-                if (w as CommunicationObjectAbortedException != null)
+                if (w is CommunicationException || w is TimeoutException || w is ObjectDisposedException)
                 {
+                    EventEngine.HeartBeatEvent -= new EventHandler(Tool_HeartBeatEvent);
                     EventEngine.MessageSending -= new EventHandler<Message>(Tool_MessageSending);
                 }
             }

@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
 using System.Windows.Forms;
 using System.Workflow.Activities;
 using System.Workflow.Runtime;
 using Thoughtworks.SAOT.Object;
+using Thoughtworks.SAOT.Sender;
 using Message = Thoughtworks.SAOT.Object.Message;
 using Xunit;
 
@@ -77,6 +80,39 @@ namespace Thoughtworks.SAOT.Tests
                     if (!program.HasExited)
                         program.Kill();
                 }
+            }
+        }
+
+        private static int SubscribedSenders(string eventName)
+        {
+            Delegate handlers = (Delegate)typeof(EventEngine).GetField(eventName, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return handlers == null ? 0 : handlers.GetInvocationList().Count(handler => handler.Target is MessageSender);
+        }
+
+        [Fact]
+        public void SenderDropsAClientWhoseChannelIsGone()
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            ServiceHost host = new ServiceHost(typeof(MessageSender));
+            host.AddServiceEndpoint(typeof(IMessageSender), binding, "net.tcp://127.0.0.1:8741/MessageSender");
+            host.Open();
+            try
+            {
+                DuplexChannelFactory<IMessageSender> factory = new DuplexChannelFactory<IMessageSender>(new InstanceContext(new Client()),
+                    binding, new EndpointAddress("net.tcp://127.0.0.1:8741/MessageSender"));
+                factory.CreateChannel().Init();
+                Assert.Equal(1, SubscribedSenders("HeartBeatEvent"));
+                Assert.Equal(1, SubscribedSenders("MessageSending"));
+
+                factory.Abort();
+                WaitFor(() => SubscribedSenders("HeartBeatEvent") + SubscribedSenders("MessageSending") == 0);
+
+                Assert.Equal(0, SubscribedSenders("HeartBeatEvent"));
+                Assert.Equal(0, SubscribedSenders("MessageSending"));
+            }
+            finally
+            {
+                host.Abort();
             }
         }
 
