@@ -30,42 +30,42 @@ namespace Thoughtworks.SAOT.Sender
         public void Init()
         {
             _CallBack = OperationContext.Current.GetCallbackChannel<IMessageSenderCallBack>();
-            EventEngine.MessageSending += new EventHandler<Message>(Tool_MessageSending);
-            EventEngine.HeartBeatEvent += new EventHandler(Tool_HeartBeatEvent);
+            EventEngine.MessageSending += new EventHandler<Message>(EventEngine_MessageSending);
+            EventEngine.HeartBeatEvent += new EventHandler(EventEngine_HeartBeatEvent);
         }
 
-        void Tool_HeartBeatEvent(object sender, EventArgs e)
+        void EventEngine_HeartBeatEvent(object sender, EventArgs e)
         {
             try
             {
                 _CallBack.SendHeartBeat();
             }
-            catch (Exception w)
+            catch (Exception ex)
             {
                 // A channel that is aborted, faulted, timed out or disposed ends the session, so both
                 // subscriptions go; other failures keep them.
-                if (w is CommunicationException || w is TimeoutException || w is ObjectDisposedException)
+                if (ex is CommunicationException || ex is TimeoutException || ex is ObjectDisposedException)
                 {
                     // A new delegate with the same target and method compares equal, so this
                     // removes the existing subscriptions.
-                    EventEngine.HeartBeatEvent -= new EventHandler(Tool_HeartBeatEvent);
-                    EventEngine.MessageSending -= new EventHandler<Message>(Tool_MessageSending);
+                    EventEngine.HeartBeatEvent -= new EventHandler(EventEngine_HeartBeatEvent);
+                    EventEngine.MessageSending -= new EventHandler<Message>(EventEngine_MessageSending);
                 }
             }
         }
 
-        void Tool_MessageSending(object sender, Message e)
+        void EventEngine_MessageSending(object sender, Message e)
         {
             try
             {
                 _CallBack.SendMessage(e);
             }
-            catch (Exception w)
+            catch (Exception ex)
             {
-                if (w is CommunicationException || w is TimeoutException || w is ObjectDisposedException)
+                if (ex is CommunicationException || ex is TimeoutException || ex is ObjectDisposedException)
                 {
-                    EventEngine.HeartBeatEvent -= new EventHandler(Tool_HeartBeatEvent);
-                    EventEngine.MessageSending -= new EventHandler<Message>(Tool_MessageSending);
+                    EventEngine.HeartBeatEvent -= new EventHandler(EventEngine_HeartBeatEvent);
+                    EventEngine.MessageSending -= new EventHandler<Message>(EventEngine_MessageSending);
                 }
             }
         }
