@@ -60,8 +60,9 @@ namespace Thoughtworks.SAOT.Tests
                     Assert.StartsWith("Listening on", program.StandardOutput.ReadLine());
                     NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
                     Client client = new Client();
-                    new DuplexChannelFactory<IMessageSender>(new InstanceContext(client), binding,
-                        new EndpointAddress("net.tcp://127.0.0.1:8731/MessageSender")).CreateChannel().Init();
+                    DuplexChannelFactory<IMessageSender> factory = new DuplexChannelFactory<IMessageSender>(new InstanceContext(client),
+                        binding, new EndpointAddress("net.tcp://127.0.0.1:8731/MessageSender"));
+                    factory.CreateChannel().Init();
                     program.StandardInput.WriteLine("first");
                     program.StandardInput.WriteLine("second");
                     WaitFor(() => client.Messages.Count == 2 && client.HeartBeats > 0);
@@ -72,6 +73,8 @@ namespace Thoughtworks.SAOT.Tests
                     Assert.True(client.HeartBeats > 0);
                     new ChannelFactory<ISAOTService>(binding, "net.tcp://127.0.0.1:8732/SAOTService").CreateChannel().DoWork();
 
+                    // An open session can hold the program's ServiceHost.Close for up to its 10-second CloseTimeout.
+                    factory.Close();
                     program.StandardInput.WriteLine();
                     Assert.True(program.WaitForExit(10000));
                 }
